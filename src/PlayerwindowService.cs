@@ -1216,7 +1216,7 @@ namespace JALLATIX.CU.RemoteService
             }
         }
 
-        public int IVS_OCX_SetTVWallPaneStatus(uint ulTVWallID, uint ulPaneID, uint ulPaneStatus)
+        public virtual int IVS_OCX_SetTVWallPaneStatus(uint ulTVWallID, uint ulPaneID, uint ulPaneStatus)
         {
             try
             {

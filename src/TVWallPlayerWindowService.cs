@@ -1,5 +1,7 @@
+using System;
 using JALLATIX.CU.Entity;
 using JALLATIX.CU.Entity.DTO;
+using JALLATIX.CU.Entity.Enums;
 using JALLATIX.CU.OCX;
 using JALLATIX.EIVS.Contract;
 using System.ServiceModel;
@@ -33,8 +35,8 @@ namespace JALLATIX.CU.RemoteService
         }
 
         /// <summary>
-        /// These overrides only forward to the base class. They give one place to add wall-specific
-        /// handling without changing the contract the client calls.
+        /// These overrides give one place to add wall-specific handling without changing the
+        /// contract the client calls. Starts and stops on wall panes also tell OcxStaticEvent.
         /// </summary>
         public override int IVS_OCX_StartDisasterRecoveryPlayBack(string pCameraCode, string pPlaybackParam, int lWndID)
         {
@@ -78,7 +80,7 @@ namespace JALLATIX.CU.RemoteService
 
         public override int IVS_OCX_StopBackuplayBackTVWall(uint ulTVWallID, uint ulWndID)
         {
-            return base.IVS_OCX_StopBackuplayBackTVWall(ulTVWallID, ulWndID);
+            return Notify(base.IVS_OCX_StopBackuplayBackTVWall(ulTVWallID, ulWndID), OcxStaticEvent.StopTVWallEvent, ulTVWallID, ulWndID);
         }
         public override int IVS_OCX_StartRealPlay(string pMediaPara, string pCameraCode, int lWndID, int transId)
         {
@@ -93,22 +95,22 @@ namespace JALLATIX.CU.RemoteService
         /// <returns></returns>
         public override int IVS_OCX_StopPlatformPlayBackTVWall(uint ulTVWallID, uint ulWndID)
         {
-            return base.IVS_OCX_StopPlatformPlayBackTVWall(ulTVWallID, ulWndID);
+            return Notify(base.IVS_OCX_StopPlatformPlayBackTVWall(ulTVWallID, ulWndID), OcxStaticEvent.StopTVWallEvent, ulTVWallID, ulWndID);
         }
 
         public override int IVS_OCX_StopPUPlayBackTVWall(uint ulTVWallID, uint ulWndID)
         {
-            return base.IVS_OCX_StopPUPlayBackTVWall(ulTVWallID, ulWndID);
+            return Notify(base.IVS_OCX_StopPUPlayBackTVWall(ulTVWallID, ulWndID), OcxStaticEvent.StopTVWallEvent, ulTVWallID, ulWndID);
         }
 
         public override int IVS_OCX_StopSyncPlayTVWall(uint ulTVWallID)
         {
-            return base.IVS_OCX_StopSyncPlayTVWall(ulTVWallID);
+            return Notify(base.IVS_OCX_StopSyncPlayTVWall(ulTVWallID), OcxStaticEvent.SyncStopTVWallEvent, ulTVWallID, 0, isSync: true);
         }
 
         public override int IVS_OCX_StopTvuRealPlay(uint ulTVWallID, uint ulWndID)
         {
-            return base.IVS_OCX_StopTvuRealPlay(ulTVWallID, ulWndID);
+            return Notify(base.IVS_OCX_StopTvuRealPlay(ulTVWallID, ulWndID), OcxStaticEvent.StopTVWallEvent, ulTVWallID, ulWndID);
         }
 
         public override int IVS_OCX_StopBackupPlayBack(int lWndID)
@@ -144,6 +146,91 @@ namespace JALLATIX.CU.RemoteService
         public override int IVS_OCX_SetWndType(uint ulWndID, uint ulType)
         {
             return base.IVS_OCX_SetWndType(ulWndID, ulType);
+        }
+
+        public override int IVS_OCX_StartRealPlayTVWall(uint ulTVWallID, string pCameraCode, string pRealplayParam, uint ulWndID, uint transId)
+        {
+            return Notify(base.IVS_OCX_StartRealPlayTVWall(ulTVWallID, pCameraCode, pRealplayParam, ulWndID, transId), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID, true);
+        }
+
+        public override int IVS_OCX_StopRealPlayTVWall(uint ulTVWallID, uint ulWndID)
+        {
+            return Notify(base.IVS_OCX_StopRealPlayTVWall(ulTVWallID, ulWndID), OcxStaticEvent.StopTVWallEvent, ulTVWallID, ulWndID);
+        }
+
+        public override int IVS_OCX_StartTvuRealPlay(uint ulTVWallID, string pCameraCode, string pRealplayParam, uint ulWndID, uint transId)
+        {
+            return Notify(base.IVS_OCX_StartTvuRealPlay(ulTVWallID, pCameraCode, pRealplayParam, ulWndID, transId), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID, true);
+        }
+
+        public override int IVS_OCX_StartRealPlayTVWallPatrol(uint ulTVWallID, string pCameraList, string pRealplayParam, uint ulWndID, uint transId)
+        {
+            return Notify(base.IVS_OCX_StartRealPlayTVWallPatrol(ulTVWallID, pCameraList, pRealplayParam, ulWndID, transId), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID, true);
+        }
+
+        public override int IVS_OCX_StartPlatformPlayBackTVWall(uint ulTVWallID, string pCameraCode, string pPlaybackParam, uint ulWndID)
+        {
+            return Notify(base.IVS_OCX_StartPlatformPlayBackTVWall(ulTVWallID, pCameraCode, pPlaybackParam, ulWndID), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID);
+        }
+
+        public override int IVS_OCX_StartPlatformPlayBackTVWall_Async(uint ulTVWallID, string pCameraCode, string pPlaybackParam, uint ulWndID, uint ulTransID)
+        {
+            return Notify(base.IVS_OCX_StartPlatformPlayBackTVWall_Async(ulTVWallID, pCameraCode, pPlaybackParam, ulWndID, ulTransID), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID);
+        }
+
+        public override int IVS_OCX_StopPlatformPlayBackTVWall_Async(uint ulTVWallID, uint ulWndID)
+        {
+            return Notify(base.IVS_OCX_StopPlatformPlayBackTVWall_Async(ulTVWallID, ulWndID), OcxStaticEvent.StopTVWallEvent, ulTVWallID, ulWndID);
+        }
+
+        public override int IVS_OCX_StartBackupPlayBackTVWall(uint ulTVWallID, string pDomainCode, string pNvrCode, string pCameraCode, string pPlaybackParam, uint ulWndID)
+        {
+            return Notify(base.IVS_OCX_StartBackupPlayBackTVWall(ulTVWallID, pDomainCode, pNvrCode, pCameraCode, pPlaybackParam, ulWndID), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID);
+        }
+
+        public override int IVS_OCX_StartPUPlayBackTVWall(uint ulTVWallID, string pCameraCode, string pPlaybackParam, uint ulWndID)
+        {
+            return Notify(base.IVS_OCX_StartPUPlayBackTVWall(ulTVWallID, pCameraCode, pPlaybackParam, ulWndID), OcxStaticEvent.PlayTVWallEvent, ulTVWallID, ulWndID);
+        }
+
+        /// <summary>
+        /// A sync playback takes every window (WndID) that its info names.
+        /// </summary>
+        public override int IVS_OCX_StartSyncPlayTVWall(uint ulTVWallID, string pSyncPlayInfo)
+        {
+            int iRet = base.IVS_OCX_StartSyncPlayTVWall(ulTVWallID, pSyncPlayInfo);
+            if (iRet == 0)
+            {
+                var xml = new System.Xml.XmlDocument();
+                xml.LoadXml(pSyncPlayInfo);
+                foreach (System.Xml.XmlNode wnd in xml.SelectNodes("//WndID"))
+                {
+                    Notify(iRet, OcxStaticEvent.SyncPlayTVWallEvent, ulTVWallID, uint.Parse(wnd.InnerText), isSync: true);
+                }
+            }
+            return iRet;
+        }
+
+        /// <summary>
+        /// A pane set into the alarm status is recorded as an alarm pane; any other status ends it.
+        /// </summary>
+        public override int IVS_OCX_SetTVWallPaneStatus(uint ulTVWallID, uint ulPaneID, uint ulPaneStatus)
+        {
+            var handler = ulPaneStatus == (uint)TVWallPaneStatus.Alarm ? OcxStaticEvent.TVWallAlarmSetEvent : OcxStaticEvent.TVWallAlarmRemoveEvent;
+            return Notify(base.IVS_OCX_SetTVWallPaneStatus(ulTVWallID, ulPaneID, ulPaneStatus), handler, ulTVWallID, ulPaneID, isAlarm: true);
+        }
+
+        /// <summary>
+        /// Tells the process's record of wall panes what this session did on one, once the player
+        /// has taken the call. The session's hash code is its id there.
+        /// </summary>
+        private int Notify(int iRet, Action<object, TVWallRunningEntity> handler, uint ulTVWallID, uint ulWndID, bool isReal = false, bool isSync = false, bool isAlarm = false)
+        {
+            if (iRet == 0 && handler != null)
+            {
+                handler(this, new TVWallRunningEntity { OcxID = GetHashCode().ToString(), TVWallID = (int)ulTVWallID, PaneID = (int)ulWndID, IsReal = isReal, IsSync = isSync, IsAlarm = isAlarm });
+            }
+            return iRet;
         }
 
         /// <summary>

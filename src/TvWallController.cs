@@ -1536,9 +1536,30 @@ namespace JALLATIX.CU.RemoteService
         }
         #endregion
 
+        /// <summary>
+        /// Stops every running sequence and closes its video (at shutdown); the temp scene keeps
+        /// them, so RestoreSequences can start them again.
+        /// </summary>
         public static void StopAll()
         {
-
+            LogService.Debug("Enter StopAll");
+            List<TvWallSequencePlayController> runningControllers;
+            lock (SequencePlayControllers)
+            {
+                runningControllers = SequencePlayControllers.Where(p => p.IsRunning).ToList();
+            }
+            foreach (TvWallSequencePlayController item in runningControllers)
+            {
+                try
+                {
+                    item.Stop(true);
+                }
+                catch (Exception ex)
+                {
+                    LogService.Error(ex);
+                }
+            }
+            LogService.Debug("Leave StopAll");
         }
 
         #region ocx处理函数

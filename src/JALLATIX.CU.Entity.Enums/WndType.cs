@@ -1,0 +1,9 @@
+namespace JALLATIX.CU.Entity.Enums
+{
+    public enum WndType
+    {
+        NormalPlay,
+        AlarmPlay,
+        ReplayPlay
+    }
+}
