@@ -8,8 +8,8 @@ using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
-using Caller;
 using JALLATIX.CU.RemoteService;
+using Program = JALLATIX.CU.RemoteService.Program;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,7 +35,9 @@ namespace RemoteService.Tests
             }
             OnUiThread(() =>
             {
+                #pragma warning disable CS0618 // The window's thread id, as frmOCX reports it.
                 UiThreadId = AppDomain.GetCurrentThreadId();
+#pragma warning restore CS0618
                 Caller.Program.CreateTvWallPlayer();
             });
         }
@@ -71,7 +73,7 @@ namespace RemoteService.Tests
 
         public Session(bool tvWall = true)
         {
-            context = new OperationContext(new CallerChannel(Callbacks.Enqueue));
+            context = new OperationContext(new Caller.CallerChannel(Callbacks.Enqueue));
             Use();
             Service = tvWall ? new TVWallPlayerWindowService() : new PlayerWindowService();
         }
