@@ -632,9 +632,10 @@ namespace JALLATIX.CU.RemoteService
                     return cellList;
                 }
 
-                // A rebuild clears the whole cell cache for every wall and refetches the wall
-                // list, not just this wall.
-                UpdateList();
+                // A rebuild replaces only this wall's cached cells, so the panes of other walls keep
+                // their sequences, and refetches the wall list.
+                dicCell.Remove(tvwallId);
+                TVWallList = TVWallLayOutBusiness.QueryTVWallList(TVWallInfoBusiness.isUseTvu());
                 try
                 {
 

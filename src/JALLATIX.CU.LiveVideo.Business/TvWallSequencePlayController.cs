@@ -273,6 +273,12 @@ namespace JALLATIX.CU.LiveVideo.Business
                 dwellTimer.Stop();
                 if (IsRunning)
                 {
+                    // The plan is paused before the sequence stops counting as running, so a plan
+                    // scan does not start it again in between.
+                    if (IsPlanController && SwitchPlan != null)
+                    {
+                        SwitchPlan.IsTmpPuased = true;
+                    }
                     IsRunning = false;
                     if (isCloseVideo && isOnWall)
                     {
@@ -281,10 +287,6 @@ namespace JALLATIX.CU.LiveVideo.Business
                     if (isSaveTmpScene)
                     {
                         SaveTempScene(false);
-                    }
-                    if (IsPlanController && SwitchPlan != null)
-                    {
-                        SwitchPlan.IsTmpPuased = true;
                     }
                     stopped = CreateStatus(TvWallActionType.StopSequence, false);
                     stopped.IsCloseVideo = isCloseVideo;
