@@ -2679,9 +2679,18 @@ namespace JALLATIX.CU.RemoteService
                 if (islongconn)
                 {
                     LogService.Error("islongconn is true===>>>>");
-                    TvWallController.StopAllBrowseOnlySequence();
-                    
-                    TvWallController.StartAllWaitSequence();
+                    // Both run on the WPF dispatcher; where WPF is missing (Mono) they throw, and
+                    // the session is still released below.
+                    try
+                    {
+                        TvWallController.StopAllBrowseOnlySequence();
+
+                        TvWallController.StartAllWaitSequence();
+                    }
+                    catch (Exception ex)
+                    {
+                        LogService.Error(objectid + "sequence hand-over failed", ex);
+                    }
                 }
 
                 // Only the session that took the shared callback (SetCallbackcontext) clears the
