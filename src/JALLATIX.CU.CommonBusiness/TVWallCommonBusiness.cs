@@ -76,7 +76,8 @@ namespace JALLATIX.CU.CommonBusiness
         /// <summary>
         /// Applies the scene items to the panes as TvWallController.UpdateTVWallCells does, then
         /// gives each sequence pane the browse type and run guid of its item, which RestoreSequence
-        /// needs to start the sequence again.
+        /// needs to start the sequence again; a pane whose sequence item the scene no longer holds
+        /// is no sequence pane any more.
         /// </summary>
         public void UpdateTVWallCellsForSubProcess(List<TvWallPlayerCell> cellList, List<TVWallSceneItemEntity> itemList)
         {
@@ -92,6 +93,12 @@ namespace JALLATIX.CU.CommonBusiness
                 {
                     cell.SwitchBrowseType = item.BrowseType;
                     cell.SequenceGuid = item.SequenceGuid;
+                }
+                else
+                {
+                    cell.SceneItemType = TVWallSceneItemType.None;
+                    cell.SequenceGuid = string.Empty;
+                    cell.SetSequenceId(string.Empty);
                 }
             }
         }

@@ -9,6 +9,7 @@ using JALLATIX.CU.Entity;
 using JALLATIX.CU.Entity.DTO;
 using JALLATIX.CU.Entity.Enums;
 using JALLATIX.CU.OCX;
+using JALLATIX.CU.RemoteService;
 using JALLATIX.EIVS.CoreService;
 
 namespace JALLATIX.CU.LiveVideo.Business
@@ -528,16 +529,24 @@ namespace JALLATIX.CU.LiveVideo.Business
 
         /// <summary>
         /// Puts the sequence's panes into the wall's temp scene as sequence items (replacing what
-        /// the scene had on them), or takes the sequence's items out of it.
+        /// the scene had on them, and the items of this sequence's earlier runs that no running
+        /// sequence holds, such as the run that a restore starts again), or takes the sequence's
+        /// items out of it.
         /// </summary>
         private void SaveTempScene(bool withSequence)
         {
             List<TvWallLivePlayerCell> cells = OwnedCells();
             List<int> wndIds = cells.Select(p => p.WndId).ToList();
             string sequenceId = Sequence.SequenceID;
+            List<string> runningGuids;
+            lock (TvWallController.SequencePlayControllers)
+            {
+                runningGuids = TvWallController.SequencePlayControllers.Where(p => p.IsRunning).Select(p => p.sequenceGuid).ToList();
+            }
             int ret = tvwallCommon.UpdateTempScenario(TvWallID, scenario =>
             {
-                scenario.SceneItemList.RemoveAll(item => item.SequenceGuid == sequenceGuid || (withSequence && wndIds.Contains(item.CellID)));
+                scenario.SceneItemList.RemoveAll(item => item.SequenceGuid == sequenceGuid || (withSequence
+                    && (wndIds.Contains(item.CellID) || (item.ChildPanelName == sequenceId && !runningGuids.Contains(item.SequenceGuid)))));
                 if (withSequence)
                 {
                     scenario.BrowseType = BrowseType;

@@ -101,22 +101,23 @@ namespace RemoteService.Tests
                     service.Resume(1, "seq1", 1);
                     Assert.True(controller.IsRunTimerRunning);
 
-                    service.SwitchCell(1, 1, 3);
-                    Assert.Equal(new[] { null, "real:cam1", "real:cam3" }, new[] { Walls.Pane(1), Walls.Pane(2), Walls.Pane(3) });
-                    Assert.Equal(1, service.IsSequenceCell(1, 1));
+                    service.SwitchCell(1, 2, 3);
+                    Assert.Equal(new[] { "real:cam3", null, "real:cam1" }, new[] { Walls.Pane(1), Walls.Pane(2), Walls.Pane(3) });
+                    Assert.Equal(1, service.IsSequenceCell(1, 2));
                     Assert.Equal(0, service.IsSequenceCell(1, 3));
 
-                    // TvWallChanged stops it without taking it out of the temp scene.
+                    // TvWallChanged stops it without taking it out of the temp scene; the restored
+                    // run takes panes 1 and 2 and the scene's pane 3 with it.
                     service.TvWallChanged(1);
                     Assert.False(service.IsSequenceRunning("seq1"));
-                    Assert.Equal(new string[] { null, null }, new[] { Walls.Pane(2), Walls.Pane(3) });
+                    Assert.Equal(new string[] { null, null }, new[] { Walls.Pane(1), Walls.Pane(3) });
                     service.RestoreSequences();
                     Assert.True(service.IsSequenceRunning("seq1"));
-                    Assert.Equal(new[] { null, "real:cam1", "real:cam2" }, new[] { Walls.Pane(1), Walls.Pane(2), Walls.Pane(3) });
+                    Assert.Equal(new[] { "real:cam1", "real:cam2", null }, new[] { Walls.Pane(1), Walls.Pane(2), Walls.Pane(3) });
 
-                    service.StopManualSequence(1, "seq1", true, 3);
+                    service.StopManualSequence(1, "seq1", true, 1);
                     Assert.False(service.IsSequenceRunning("seq1"));
-                    Assert.Equal(new string[] { null, null }, new[] { Walls.Pane(2), Walls.Pane(3) });
+                    Assert.Equal(new string[] { null, null }, new[] { Walls.Pane(1), Walls.Pane(2) });
                     service.RestoreSequences();
                     Assert.False(service.IsSequenceRunning("seq1"));
                     Assert.Null(Walls.Pane(2));
