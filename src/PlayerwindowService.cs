@@ -2746,9 +2746,10 @@ namespace JALLATIX.CU.RemoteService
 
         #region OnTvwallCallback
         /// <summary>
-        /// Each removal loop runs only while CanSendDataToMainProcess is true, and its body never
-        /// changes that value. The handler is then added once, and the context is captured if it is
-        /// still missing, so sequence events can be relayed.
+        /// Each removal loop runs while CanSendDataToMainProcess is true, that is while any session's
+        /// handler is attached; removing this session's handler ends it only when no other session's
+        /// is attached. The handler is then added once, and the context is captured if it is still
+        /// missing, so sequence events can be relayed.
         /// </summary>
         public void RegOnTvWallHandleEvent()
         {
