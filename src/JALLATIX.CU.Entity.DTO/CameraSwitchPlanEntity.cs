@@ -26,12 +26,12 @@ namespace JALLATIX.CU.Entity.DTO
 
         /// <summary>
         /// True while now lies in one of the plan's spans; startTime is that span. A span whose end
-        /// is before its start runs over midnight.
+        /// is before its start runs over midnight; a plan without spans is never due.
         /// </summary>
         public bool IsToStarted(DateTime now, out TimeInfo startTime)
         {
             TimeSpan time = new TimeSpan(now.Hour, now.Minute, now.Second);
-            startTime = SequencePlanEn == null ? null : SequencePlanEn.TimeList.FirstOrDefault(span =>
+            startTime = SequencePlanEn == null || SequencePlanEn.TimeList == null ? null : SequencePlanEn.TimeList.FirstOrDefault(span =>
             {
                 TimeSpan start = TimeSpan.Parse(span.StartTime);
                 TimeSpan end = TimeSpan.Parse(span.EndTime);
