@@ -96,117 +96,81 @@ namespace RemoteService.Tests
         [Fact]
         public void ScanThreadStartsTheDuePlanOnItsWall()
         {
-            using (var session = new Session())
+            Walls.Run((session, service) =>
             {
-                var service = session.Use();
-                Walls.Reset(service);
-                try
+                SetPlans(service, Plan("seq2", 1));
+                // Lets the scan thread start scanning without its 15 s wait.
+                using (var scan = new EventWaitHandle(false, EventResetMode.AutoReset, "TvWall"))
                 {
-                    SetPlans(service, Plan("seq2", 1));
-                    // Lets the scan thread start scanning without its 15 s wait.
-                    using (var scan = new EventWaitHandle(false, EventResetMode.AutoReset, "TvWall"))
-                    {
-                        scan.Set();
-                    }
-                    Assert.True(Walls.Until(() => service.IsSequenceRunning("seq2") && (Walls.Pane(1) ?? "").EndsWith(":cam4"), 15000));
+                    scan.Set();
                 }
-                finally
-                {
-                    LeaveNoPlans(service);
-                }
-            }
+                Assert.True(Walls.Until(() => service.IsSequenceRunning("seq2") && (Walls.Pane(1) ?? "").EndsWith(":cam4"), 15000));
+            }, LeaveNoPlans);
         }
 
         [Fact]
         public void ScannerStartsADuePlanOnceAndStopsItWhenItsSpanHasEnded()
         {
-            using (var session = new Session())
+            Walls.Run((session, service) =>
             {
-                var service = session.Use();
-                Walls.Reset(service);
-                try
-                {
-                    service.RegOnTvWallHandleEvent();
-                    SetPlans(service, Plan("seq2", 1));
-                    StartPass();
-                    StartPass();
-                    Assert.True(service.IsSequenceRunning("seq2"));
-                    Assert.Equal("real:cam4", Walls.Pane(1));
-                    Assert.Single(session.Callbacks, c => c.Contains("<SequenceId>seq2</SequenceId>") && c.Contains("<ActionType>BaseRsp</ActionType>"));
+                service.RegOnTvWallHandleEvent();
+                SetPlans(service, Plan("seq2", 1));
+                StartPass();
+                StartPass();
+                Assert.True(service.IsSequenceRunning("seq2"));
+                Assert.Equal("real:cam4", Walls.Pane(1));
+                Assert.Single(session.Callbacks, c => c.Contains("<SequenceId>seq2</SequenceId>") && c.Contains("<ActionType>BaseRsp</ActionType>"));
 
-                    SetPlans(service, Plan("seq2", 1, NotDueStart, NotDueEnd));
-                    StopPass();
-                    Assert.False(service.IsSequenceRunning("seq2"));
-                    Assert.Null(Walls.Pane(1));
-                    Assert.DoesNotContain("seq2", service.IVS_OCX_GetTVWallTempScenario(1));
-                }
-                finally
-                {
-                    LeaveNoPlans(service);
-                }
-            }
+                SetPlans(service, Plan("seq2", 1, NotDueStart, NotDueEnd));
+                StopPass();
+                Assert.False(service.IsSequenceRunning("seq2"));
+                Assert.Null(Walls.Pane(1));
+                Assert.DoesNotContain("seq2", service.IVS_OCX_GetTVWallTempScenario(1));
+            }, LeaveNoPlans);
         }
 
         [Fact]
         public void APlanSequenceStoppedByHandIsNotRestartedWithinItsSpan()
         {
-            using (var session = new Session())
+            Walls.Run((session, service) =>
             {
-                var service = session.Use();
-                Walls.Reset(service);
-                try
-                {
-                    service.RegOnTvWallHandleEvent();
-                    SetPlans(service, Plan("seq2", 1));
-                    StartPass();
-                    Assert.True(service.IsSequenceRunning("seq2"));
+                service.RegOnTvWallHandleEvent();
+                SetPlans(service, Plan("seq2", 1));
+                StartPass();
+                Assert.True(service.IsSequenceRunning("seq2"));
 
-                    service.StopManualSequence(1, "seq2", true, 1);
-                    StopPass();
-                    StartPass();
-                    Assert.False(service.IsSequenceRunning("seq2"));
-                    Assert.Null(Walls.Pane(1));
+                service.StopManualSequence(1, "seq2", true, 1);
+                StopPass();
+                StartPass();
+                Assert.False(service.IsSequenceRunning("seq2"));
+                Assert.Null(Walls.Pane(1));
 
-                    // Once the span is over the pause ends, and the plan starts when it is due again.
-                    var plan = LoadedPlans.Single();
-                    plan.SequencePlanEn.TimeList[0] = new TimeInfo { StartTime = NotDueStart, EndTime = NotDueEnd };
-                    StopPass();
-                    Assert.False(plan.IsTmpPuased);
-                    plan.SequencePlanEn.TimeList[0] = new TimeInfo { StartTime = "00:00:00", EndTime = "23:59:59" };
-                    StartPass();
-                    Assert.True(service.IsSequenceRunning("seq2"));
-                }
-                finally
-                {
-                    LeaveNoPlans(service);
-                }
-            }
+                // Once the span is over the pause ends, and the plan starts when it is due again.
+                var plan = LoadedPlans.Single();
+                plan.SequencePlanEn.TimeList[0] = new TimeInfo { StartTime = NotDueStart, EndTime = NotDueEnd };
+                StopPass();
+                Assert.False(plan.IsTmpPuased);
+                plan.SequencePlanEn.TimeList[0] = new TimeInfo { StartTime = "00:00:00", EndTime = "23:59:59" };
+                StartPass();
+                Assert.True(service.IsSequenceRunning("seq2"));
+            }, LeaveNoPlans);
         }
 
         [Fact]
         public void APlanOnAWallThePlatformNoLongerHasIsDeleted()
         {
-            using (var session = new Session())
+            Walls.Run((session, service) =>
             {
-                var service = session.Use();
-                Walls.Reset(service);
-                try
-                {
-                    Platform.Data.Root.Element("TVWallList").Elements("TVWall").Single(w => (string)w.Element("ID") == "2").Remove();
-                    SetPlans(service, Plan("seq1", 2), Plan("seq2", 1, NotDueStart, NotDueEnd));
-                    Func<bool> deleted = () => Platform.Data.Root.Element("CameraSwitchPlanList").Elements().Count() == 1
-                        && LoadedPlans.Count == 1 && LoadedPlans[0].TVWallID == "1";
-                    // The first pass may only find that its cached wall list is out of date.
-                    StartPass();
-                    StartPass();
-                    Assert.True(Walls.Until(deleted, 3000));
-                    Assert.False(service.IsSequenceRunning("seq1"));
-                }
-                finally
-                {
-                    LeaveNoPlans(service);
-                }
-            }
+                Platform.Data.Root.Element("TVWallList").Elements("TVWall").Single(w => (string)w.Element("ID") == "2").Remove();
+                SetPlans(service, Plan("seq1", 2), Plan("seq2", 1, NotDueStart, NotDueEnd));
+                Func<bool> deleted = () => Platform.Data.Root.Element("CameraSwitchPlanList").Elements().Count() == 1
+                    && LoadedPlans.Count == 1 && LoadedPlans[0].TVWallID == "1";
+                // The first pass may only find that its cached wall list is out of date.
+                StartPass();
+                StartPass();
+                Assert.True(Walls.Until(deleted, 3000));
+                Assert.False(service.IsSequenceRunning("seq1"));
+            }, LeaveNoPlans);
         }
     }
 }
