@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using JALLATIX.CU.OCX;
 using JALLATIX.EIVS.CoreService;
@@ -23,6 +24,14 @@ namespace JALLATIX.CU.RemoteService
             }
             string name = args[0];
             LogService.Info("RemoteService start: " + name);
+            try
+            {
+                CreateWpfApplication();
+            }
+            catch (Exception ex)
+            {
+                LogService.Error("CreateWpfApplication failed", ex);
+            }
             var context = new HiddenApplicationContext(name);
             IVSSdk.Init();
             context.StartServiceHost();
@@ -43,6 +52,16 @@ namespace JALLATIX.CU.RemoteService
             Application.Run(context);
             SequencePlanCommandWrapper.StopChildThread();
             LogService.Info("RemoteService end: " + name);
+        }
+
+        /// <summary>
+        /// The WPF application the TV-wall code dispatches to; never run: the WinForms loop
+        /// pumps its dispatcher on this thread.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CreateWpfApplication()
+        {
+            new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
         }
     }
 }
