@@ -114,10 +114,9 @@ namespace JALLATIX.CU.RemoteService
 
         /// <summary>
         /// Runs on a thread-pool thread every keepliveinterval. A gap of at most timeoutkeeplive
-        /// seconds since the last KeepAlive resets the miss counter. Each longer gap moves
-        /// dtlastmodifytime to now and adds one miss, so the next tick measures from that point and
-        /// not from the last real call. Once the counter is already above 3, the fifth consecutive
-        /// stale tick disposes the session.
+        /// seconds since the last KeepAlive resets the miss counter. Each longer gap adds one miss.
+        /// Once the counter is already above 3, the fifth consecutive stale tick disposes the
+        /// session.
         /// </summary>
         void keeplivetimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -155,9 +154,6 @@ namespace JALLATIX.CU.RemoteService
                 return;
             }
 
-            // Resetting the reference point makes every later check measure only one interval. A
-            // miss therefore counts ticks, not total silence.
-            dtlastmodifytime = DateTime.Now;
             notrecievekeeplivecount++;
         }
 

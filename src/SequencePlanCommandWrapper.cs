@@ -23,8 +23,8 @@ namespace JALLATIX.CU.RemoteService
         static List<CameraSwitchPlanEntity> sequencePlanList = null;
 
         /// <summary>
-        /// Guards replacement and enumeration of sequencePlanList between UpdatePlanList and the
-        /// scan loop.
+        /// Guards replacement of sequencePlanList by UpdatePlanList and its reads by the scan
+        /// loop.
         /// </summary>
         static object planObj = new object();
 
@@ -148,57 +148,59 @@ namespace JALLATIX.CU.RemoteService
                     }
                 }
 
+                List<CameraSwitchPlanEntity> planList;
                 lock (planObj)
                 {
-                    foreach (CameraSwitchPlanEntity switchPlanEntity in sequencePlanList)
+                    planList = sequencePlanList.ToList();
+                }
+
+                foreach (CameraSwitchPlanEntity switchPlanEntity in planList)
+                {
+                    if (switchPlanEntity.SequencePlanEn == null) continue;
+
+                    // Skip plans that are paused, disabled or not due now.
+                    if (switchPlanEntity.IsTmpPuased || !switchPlanEntity.SequencePlanEn.IsEnable || !switchPlanEntity.IsToStarted(dt, out startTime))
                     {
-                        if (switchPlanEntity.SequencePlanEn == null) continue;
-
-                        // Skip plans that are paused, disabled or not due now.
-                        if (switchPlanEntity.IsTmpPuased || !switchPlanEntity.SequencePlanEn.IsEnable || !switchPlanEntity.IsToStarted(dt, out startTime))
+                        if (switchPlanEntity.IsTmpPuased)
                         {
-                            if (switchPlanEntity.IsTmpPuased)
+                            LogService.DebugFormatted("{0} is tmp paused", switchPlanEntity.CameraSwitchID);
+                        }
+                        continue;
+                    }
+
+                    try
+                    {
+                        TvWallSequencePlayController sequenceController = null;
+
+                        // Controllers are read and started on the UI thread. Send runs with
+                        // planObj released, since a reload on the UI thread takes it.
+                        HiddenApplicationContext.UISynchronizationContext.Send((k) =>
+                        {
+                            var runningPlayers = SequencePlayControllers.Where(p => p.IsRunning).ToList();
+                            if (runningPlayers != null)
                             {
-                                LogService.DebugFormatted("{0} is tmp paused", switchPlanEntity.CameraSwitchID);
+                                // The match requires both the sequence ID and the wall ID,
+                                // compared as strings, so the same sequence can run separately
+                                // on different walls.
+                                sequenceController = runningPlayers.FirstOrDefault(p => p.Sequence.SequenceID.Equals(switchPlanEntity.CameraSwitchID) && p.TvWallID.ToString().Equals(switchPlanEntity.TVWallID));
                             }
-                            continue;
-                        }
-
-                        try
-                        {
-                            TvWallSequencePlayController sequenceController = null;
-
-                            // Controllers are read and started on the UI thread. Send runs while
-                            // planObj is held, so the UI thread must not wait on planObj or the
-                            // two will deadlock.
-                            HiddenApplicationContext.UISynchronizationContext.Send((k) =>
+                            if (sequenceController == null)
                             {
-                                var runningPlayers = SequencePlayControllers.Where(p => p.IsRunning).ToList();
-                                if (runningPlayers != null)
-                                {
-                                    // The match requires both the sequence ID and the wall ID,
-                                    // compared as strings, so the same sequence can run separately
-                                    // on different walls.
-                                    sequenceController = runningPlayers.FirstOrDefault(p => p.Sequence.SequenceID.Equals(switchPlanEntity.CameraSwitchID) && p.TvWallID.ToString().Equals(switchPlanEntity.TVWallID));
-                                }
-                                if (sequenceController == null)
-                                {
-                                    // Start only when no running controller already plays this
-                                    // plan on this wall; this keeps each 5-second scan from
-                                    // starting duplicates.
-                                    TvWallController.PlayPlanSequence(switchPlanEntity);
-                                }
-                                else
-                                {
-                                    LogService.DebugFormatted("{0},{1} already Running", switchPlanEntity.CameraSwitchID, switchPlanEntity.TVWallID);
-                                    LogService.Debug("tvWallTimer_Elapsed already Running " + switchPlanEntity.CameraSwitchID.ToString() + switchPlanEntity.TVWallID.ToString());
-                                }
-                            }, null);
-                        }
-                        catch (Exception ex)
-                        {
-                            LogService.Error("tvWallTimer_Elapsed CheckAndInvoke: " + ex.ToString());
-                        }
+                                // Start only when no running controller already plays this
+                                // plan on this wall; this keeps each 5-second scan from
+                                // starting duplicates.
+                                TvWallController.PlayPlanSequence(switchPlanEntity);
+                            }
+                            else
+                            {
+                                LogService.DebugFormatted("{0},{1} already Running", switchPlanEntity.CameraSwitchID, switchPlanEntity.TVWallID);
+                                LogService.Debug("tvWallTimer_Elapsed already Running " + switchPlanEntity.CameraSwitchID.ToString() + switchPlanEntity.TVWallID.ToString());
+                            }
+                        }, null);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogService.Error("tvWallTimer_Elapsed CheckAndInvoke: " + ex.ToString());
                     }
                 }
             }

@@ -1353,13 +1353,12 @@ namespace JALLATIX.CU.RemoteService
                         int i = curCellList.Count(p => string.IsNullOrWhiteSpace(p.DecodeID));
                         LogService.Error("DecodeID null count = " + i);
                         // Falls back to positional indexing (pane N is element N-1 of the list
-                        // sorted by WndId) when the id match fails after a forced reload; the
-                        // guard needs Count > pPaneId, so the last pane is never picked this way.
-                        if (curCellList.Count > pPaneId && pPaneId > 0)
+                        // sorted by WndId) when the id match fails after a forced reload.
+                        if (curCellList.Count >= pPaneId && pPaneId > 0)
                         {
                             LogService.Error(string.Format("the number {0} cell DecodeID = {1}", pPaneId, curCellList[pPaneId - 1].DecodeID));
                         }
-                        if (curCellList.Count > pPaneId && pPaneId > 0)
+                        if (curCellList.Count >= pPaneId && pPaneId > 0)
                         {
                             if (!curCellList[pPaneId - 1].IsAlarmWnd || ServiceBase.AlarmLocalConfig.CanPlayAlarmPane)
                             {

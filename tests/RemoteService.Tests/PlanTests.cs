@@ -157,6 +157,33 @@ namespace RemoteService.Tests
         }
 
         [Fact]
+        public void APlanListReloadQueuedOnTheUiThreadBeforeTheScanStartsADuePlanDoesNotHang()
+        {
+            Walls.Run((session, service) =>
+            {
+                SetPlans(service, Plan("seq2", 1));
+                using (var uiFree = new ManualResetEvent(false))
+                {
+                    HiddenApplicationContext.UISynchronizationContext.Post(k => uiFree.WaitOne(), null);
+                    var reload = new Thread(service.SequencePlanChanged);
+                    var scan = new Thread(StartPass);
+                    reload.Start();
+                    Thread.Sleep(500);
+                    scan.Start();
+                    Thread.Sleep(500);
+                    uiFree.Set();
+                    bool done = reload.Join(10000) && scan.Join(10000);
+                    if (!done)
+                    {
+                        scan.Interrupt(); // ends the scan's wait, so the UI thread is free for the tests that follow
+                    }
+                    Assert.True(done, "the reload and the scan hang");
+                    Assert.True(service.IsSequenceRunning("seq2"));
+                }
+            }, LeaveNoPlans);
+        }
+
+        [Fact]
         public void APlanOnAWallThePlatformNoLongerHasIsDeleted()
         {
             Walls.Run((session, service) =>

@@ -63,29 +63,27 @@ namespace RemoteService.Tests
         }
 
         [Fact]
-        public void KeepAliveResetsTheTimeoutAndFiveStaleTicksDisposeTheSession()
+        public void KeepAliveResetsTheTimeoutAndFiveTicksOfSilenceDisposeTheSession()
         {
             using (var session = new Session(false))
             {
                 var service = session.Service;
                 Action tick = () => typeof(PlayerWindowService).GetMethod("keeplivetimer_Elapsed", Private).Invoke(service, new object[2]);
-                Action staleTick = () =>
-                {
-                    typeof(PlayerWindowService).GetField("dtlastmodifytime", Private).SetValue(service, DateTime.Now.AddSeconds(-201));
-                    tick();
-                };
-                staleTick();
-                staleTick();
+                Action goQuiet = () => typeof(PlayerWindowService).GetField("dtlastmodifytime", Private).SetValue(service, DateTime.Now.AddSeconds(-201));
+                goQuiet();
+                tick();
+                tick();
                 Assert.Equal(2, Data.GetField(service, "notrecievekeeplivecount"));
                 Assert.True(session.Use().KeepAlive());
                 tick();
                 Assert.Equal(0, Data.GetField(service, "notrecievekeeplivecount"));
+                goQuiet();
                 for (int i = 0; i < 4; i++)
                 {
-                    staleTick();
+                    tick();
                 }
                 Assert.False((bool)Data.GetField(service, "disposed"));
-                staleTick();
+                tick();
                 Assert.True((bool)Data.GetField(service, "disposed"));
             }
         }
