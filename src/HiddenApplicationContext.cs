@@ -55,7 +55,7 @@ namespace JALLATIX.CU.RemoteService
             // With ReceiveTimeout set to MaxValue, idle sessions are never dropped, so per-session
             // state lives as long as the client connection. MaxConnections 100 caps concurrent
             // pipe clients.
-            NetNamedPipeBinding binding = new NetNamedPipeBinding { ReaderQuotas = { MaxStringContentLength = MAXCONTENTLENGTH }, ReceiveTimeout = TimeSpan.MaxValue, MaxConnections = 100, MaxReceivedMessageSize = 67108864 };
+            NetNamedPipeBinding binding = new NetNamedPipeBinding { ReaderQuotas = { MaxStringContentLength = MAXCONTENTLENGTH }, ReceiveTimeout = TimeSpan.MaxValue, MaxConnections = 100, MaxReceivedMessageSize = MAXCONTENTLENGTH };
             serviceHost.AddServiceEndpoint(typeof(IOcxPlayerWindow), binding, string.Format("net.pipe://localhost/" + processname + "/Process"));
 
             serviceHost.Faulted += new EventHandler(host_Faulted);

@@ -792,9 +792,9 @@ namespace JALLATIX.CU.RemoteService
                 // buffer has to stay allocated until the OCX call below has returned.
                 var realplayParam = Serializer.DeserializeToEntity<TVWallRealplayParamEntity>(pRealplayParam);
                 IntPtr p = Marshal.AllocHGlobal(BuffSize128);
-                // The pointer is passed as an unsigned 64-bit integer, and 128 must match
-                // BuffSize128. On decode failure the buffer is freed at once and -1 is returned.
-                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(realplayParam.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                // The pointer is passed as an unsigned 64-bit integer, with the buffer's size. On
+                // decode failure the buffer is freed at once and -1 is returned.
+                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(realplayParam.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if (ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
@@ -1266,7 +1266,7 @@ namespace JALLATIX.CU.RemoteService
                 var realplayParam = Serializer.DeserializeToEntity<TVWallRealplayParamEntity>(pRealplayParam);
 
                 IntPtr p = Marshal.AllocHGlobal(BuffSize128);
-                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(realplayParam.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(realplayParam.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if (ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
@@ -1301,7 +1301,7 @@ namespace JALLATIX.CU.RemoteService
                 var realplayParam = Serializer.DeserializeToEntity<TVWallRealplayParamEntity>(pRealplayParam);
 
                 IntPtr p = Marshal.AllocHGlobal(BuffSize128);
-                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(realplayParam.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(realplayParam.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if (ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
@@ -1859,8 +1859,8 @@ namespace JALLATIX.CU.RemoteService
             {
                 var replayparm = Serializer.DeserializeToEntity<ReplayPlatParamEntity>(pPlaybackParam);
 
-                IntPtr p = Marshal.AllocHGlobal(128);
-                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(replayparm.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                IntPtr p = Marshal.AllocHGlobal(BuffSize128);
+                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(replayparm.SmuPass, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if (ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
@@ -3493,9 +3493,9 @@ namespace JALLATIX.CU.RemoteService
                 // Decrypts the password into unmanaged memory and passes the buffer's address as
                 // text in the last argument, with an empty password argument. The buffer must live
                 // until the OCX call returns.
-                IntPtr p = Marshal.AllocHGlobal(128);
+                IntPtr p = Marshal.AllocHGlobal(BuffSize128);
 
-                var ret = OCX.IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(pwd, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                var ret = OCX.IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(pwd, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if (ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
@@ -3524,8 +3524,8 @@ namespace JALLATIX.CU.RemoteService
                 // XML is re-serialized. The buffer is freed after the OCX call, and -1 or empty is
                 // returned if decoding fails.
                 var decoder = Serializer.DeserializeToEntity<DecoderEntity>(reqXml);
-                IntPtr p = Marshal.AllocHGlobal(128);
-                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(decoder.LoginPassword, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                IntPtr p = Marshal.AllocHGlobal(BuffSize128);
+                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(decoder.LoginPassword, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if(ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
@@ -3552,8 +3552,8 @@ namespace JALLATIX.CU.RemoteService
             try
             {
                 var decoder = Serializer.DeserializeToEntity<DecoderEntity>(reqXml);
-                IntPtr p = Marshal.AllocHGlobal(128);
-                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(decoder.LoginPassword, BackGroundWorker.KmcKey, (ulong)(long)p, 128);
+                IntPtr p = Marshal.AllocHGlobal(BuffSize128);
+                var ret = IVSSdk.OcxInstance.IVS_OCX_Aes256CbcDecodeEx2(decoder.LoginPassword, BackGroundWorker.KmcKey, (ulong)(long)p, BuffSize128);
                 if (ret != 0)
                 {
                     Marshal.FreeHGlobal(p);
