@@ -298,7 +298,7 @@ namespace JALLATIX.CU.RemoteService
                                                                            }
                                                                            catch (Exception ex)
                                                                            {
-                                                                               LogService.Error((objectid + ex));
+                                                                               LogService.Error(objectid + ex);
                                                                            }
 
                                                                        }, null);

@@ -126,20 +126,19 @@ namespace JALLATIX.CU.RemoteService
         /// <param name="msg"></param>
         private static void Player_OnTvWallEvent(string msg)
         {
-            string registMsg = msg;
             // Handled off the event thread; only IVS_OCX_MSG_START_REALPLAY_TVWALL messages with a
             // start result update pane status, and the result code "0" means success.
             Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    LogService.Info("DealStartPlayMsg Receive event(IVS_OCX_OnTVWall):" + registMsg);
-                    string msgType = TVWallInfoBusiness.GetMsgType(registMsg);
+                    LogService.Info("DealStartPlayMsg Receive event(IVS_OCX_OnTVWall):" + msg);
+                    string msgType = TVWallInfoBusiness.GetMsgType(msg);
                     if (msgType != Start_Real_Play_TvWall_Msg)
                     {
                         return;
                     }
-                    TvWallStartPlayEntity startPlayEntity = Serializer.DeserializeToEntity<TvWallStartPlayEntity>(registMsg);
+                    TvWallStartPlayEntity startPlayEntity = Serializer.DeserializeToEntity<TvWallStartPlayEntity>(msg);
                     if (startPlayEntity == null || startPlayEntity.StartResult == null)
                     {
                         return;
@@ -206,7 +205,7 @@ namespace JALLATIX.CU.RemoteService
             foreach (TvWallSequencePlayController item in sequencePlayControllers)
             {
                 // Returns the first running controller on the wall that owns the pane, or null.
-                if ((item.GetSelectCell(panelId) != null))
+                if (item.GetSelectCell(panelId) != null)
                 {
                     LogService.Debug("Leave GetSelectController ");
                     return item;
@@ -359,7 +358,7 @@ namespace JALLATIX.CU.RemoteService
                     // status; panes outside any sequence are ignored.
                     if (item.GetSelectCell(panelId) != null)
                     {
-                        LogService.Debug(string.Format("Leave SetSequencePanelPlayStatus null"));
+                        LogService.Debug("Leave SetSequencePanelPlayStatus null");
                         selectController = item;
                         break;
                     }
@@ -385,19 +384,18 @@ namespace JALLATIX.CU.RemoteService
         /// <param name="msg"></param>
         public static void DealStartPlayMsg(string msg)
         {
-            string registMsg = msg;
             Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    LogService.Info("DealStartPlayMsg Receive event(IVS_OCX_OnTVWall):" + registMsg);
-                    string msgType = TVWallInfoBusiness.GetMsgType(registMsg);
+                    LogService.Info("DealStartPlayMsg Receive event(IVS_OCX_OnTVWall):" + msg);
+                    string msgType = TVWallInfoBusiness.GetMsgType(msg);
                     bool isTvWall = true;
                     if (msgType != Start_Real_Play_TvWall_Msg)
                     {
                         return;
                     }
-                    TvWallStartPlayEntity startPlayEntity = Serializer.DeserializeToEntity<TvWallStartPlayEntity>(registMsg);
+                    TvWallStartPlayEntity startPlayEntity = Serializer.DeserializeToEntity<TvWallStartPlayEntity>(msg);
                     if (startPlayEntity == null || startPlayEntity.StartResult == null)
                     {
                         return;
@@ -1053,11 +1051,9 @@ namespace JALLATIX.CU.RemoteService
 
         public static TvWallSequencePlayController GetSequenceController(SequenceEntity sequence, TvWallLivePlayerCell cell, int[] selectedPanes)
         {
-            TvWallSequencePlayController controller = null;
-
             // Reuses the controller that already owns this pane on this wall; a running one is
             // stopped without closing video and then retargeted to the new sequence.
-            controller = SequencePlayControllers.Find(p => p.TvWallID == cell.OwnTvWall.ID && p.ContainCell(cell.WndId));
+            TvWallSequencePlayController controller = SequencePlayControllers.Find(p => p.TvWallID == cell.OwnTvWall.ID && p.ContainCell(cell.WndId));
             if (controller == null)
             {
                 controller = new TvWallSequencePlayController(sequence);
@@ -1107,9 +1103,7 @@ namespace JALLATIX.CU.RemoteService
 
         public static TvWallSequencePlayController GetTvWallSequenceController(SequenceItemViewModel selectedItem, TvWallLivePlayerCell pane, int[] selectedPanes)
         {
-            TvWallSequencePlayController controller = GetSequenceController(selectedItem.Entity, pane, selectedPanes);
-
-            return controller;
+            return GetSequenceController(selectedItem.Entity, pane, selectedPanes);
         }
         public static void PlayPlanSequence(CameraSwitchPlanEntity planEntity)
         {
