@@ -83,8 +83,8 @@ namespace JALLATIX.CU.RemoteService
             {
                 try
                 {
-                    var runningPlyers = SequencePlayControllers.Where(p => p.IsRunning).ToList();
-                    foreach (var sequencePlayController in runningPlyers)
+                    var runningPlayers = SequencePlayControllers.Where(p => p.IsRunning).ToList();
+                    foreach (var sequencePlayController in runningPlayers)
                     {
                         // Only sequences started by a plan are stopped here; manually started
                         // sequences are left running.
@@ -113,11 +113,11 @@ namespace JALLATIX.CU.RemoteService
                     }
 
                     //清除已经暂停的轮巡计划的标记
-                    foreach (var cam in sequencePlanList)
+                    foreach (var plan in sequencePlanList)
                     {
-                        if (!cam.IsToStarted(dt, out startTime) || !cam.SequencePlanEn.IsEnable)
+                        if (!plan.IsToStarted(dt, out startTime) || !plan.SequencePlanEn.IsEnable)
                         {
-                            cam.IsTmpPuased = false;
+                            plan.IsTmpPuased = false;
                         }
                     }
                 }

@@ -588,8 +588,8 @@ namespace JALLATIX.CU.RemoteService
             List<SequenceEntity> entities = business.GetSequenceList();
             // Swaps out the non-temporary items for fresh server data while keeping temporary
             // ones, so temporary sequences survive a refresh.
-            List<SequenceItemViewModel> tempItems = SequenceItems.Where(p => !p.Entity.IsTemp).ToList();
-            tempItems.ForEach(p => SequenceItems.Remove(p));
+            List<SequenceItemViewModel> nonTempItems = SequenceItems.Where(p => !p.Entity.IsTemp).ToList();
+            nonTempItems.ForEach(p => SequenceItems.Remove(p));
             SequenceItems.AddRange(entities.Select(entity => new SequenceItemViewModel(entity)));
         }
 
@@ -1344,8 +1344,8 @@ namespace JALLATIX.CU.RemoteService
                                 return false;
                             }
                         );
-                        int i = curCellList.Count(p => string.IsNullOrWhiteSpace(p.DecodeID));
-                        LogService.Error("DecodeID null count = " + i);
+                        int noDecoderCount = curCellList.Count(p => string.IsNullOrWhiteSpace(p.DecodeID));
+                        LogService.Error("DecodeID null count = " + noDecoderCount);
                         // Falls back to positional indexing (pane N is element N-1 of the list
                         // sorted by WndId) when the id match fails after a forced reload.
                         if (curCellList.Count >= pPaneId && pPaneId > 0)
@@ -1561,80 +1561,80 @@ namespace JALLATIX.CU.RemoteService
         /// <summary>
         /// OCX 下步同步终止回放
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_SyncStopTVWallEvent(object arg1, TVWallRunningEntity arg2)
+        /// <param name="sender"></param>
+        /// <param name="runningEntity"></param>
+        private static void OcxStaticEvent_SyncStopTVWallEvent(object sender, TVWallRunningEntity runningEntity)
         {
             // Entries are matched by sender hash code as the OCX id, together with wall and sync
             // flag; alarm entries survive sync stops.
-            TVWallRunningList.RemoveAll(k => k.OcxID == arg1.GetHashCode().ToString() && k.TVWallID == arg2.TVWallID && k.IsSync == arg2.IsSync && !k.IsAlarm);
+            TVWallRunningList.RemoveAll(k => k.OcxID == sender.GetHashCode().ToString() && k.TVWallID == runningEntity.TVWallID && k.IsSync == runningEntity.IsSync && !k.IsAlarm);
         }
 
         /// <summary>
         /// OCX 下步同步回放
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_SyncPlayTVWallEvent(object arg1, TVWallRunningEntity arg2)
+        /// <param name="sender"></param>
+        /// <param name="runningEntity"></param>
+        private static void OcxStaticEvent_SyncPlayTVWallEvent(object sender, TVWallRunningEntity runningEntity)
         {
-            OcxStaticEvent_PlayTVWallEvent(arg1, arg2);
+            OcxStaticEvent_PlayTVWallEvent(sender, runningEntity);
         }
 
         /// <summary>
         /// OCX 删除报警
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_TVWallAlarmRemoveEvent(object arg1, TVWallRunningEntity arg2)
+        /// <param name="sender"></param>
+        /// <param name="runningEntity"></param>
+        private static void OcxStaticEvent_TVWallAlarmRemoveEvent(object sender, TVWallRunningEntity runningEntity)
         {
-            TVWallRunningList.RemoveAll(k => k.OcxID == arg1.GetHashCode().ToString() && k.TVWallID == arg2.TVWallID && k.PaneID == arg2.PaneID && k.IsAlarm);
+            TVWallRunningList.RemoveAll(k => k.OcxID == sender.GetHashCode().ToString() && k.TVWallID == runningEntity.TVWallID && k.PaneID == runningEntity.PaneID && k.IsAlarm);
         }
 
         /// <summary>
         /// OCX 设置报警
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_TVWallAlarmSetEvent(object arg1, TVWallRunningEntity arg2)
+        /// <param name="sender"></param>
+        /// <param name="runningEntity"></param>
+        private static void OcxStaticEvent_TVWallAlarmSetEvent(object sender, TVWallRunningEntity runningEntity)
         {
             // Remove-then-add keeps at most one alarm entry per OCX, wall and pane.
-            OcxStaticEvent_TVWallAlarmRemoveEvent(arg1, arg2);
-            TVWallRunningList.Add(arg2);
+            OcxStaticEvent_TVWallAlarmRemoveEvent(sender, runningEntity);
+            TVWallRunningList.Add(runningEntity);
         }
 
         /// <summary>
         /// OCX 终止回放
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_StopTVWallEvent(object arg1, TVWallRunningEntity arg2)
+        /// <param name="sender"></param>
+        /// <param name="runningEntity"></param>
+        private static void OcxStaticEvent_StopTVWallEvent(object sender, TVWallRunningEntity runningEntity)
         {
             TVWallRunningList.RemoveAll(
-                k => k.OcxID == arg1.GetHashCode().ToString() && k.TVWallID == arg2.TVWallID && k.PaneID == arg2.PaneID && !k.IsAlarm);
+                k => k.OcxID == sender.GetHashCode().ToString() && k.TVWallID == runningEntity.TVWallID && k.PaneID == runningEntity.PaneID && !k.IsAlarm);
         }
 
         /// <summary>
         /// OCX 回放
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_PlayTVWallEvent(object arg1, TVWallRunningEntity arg2)
+        /// <param name="sender"></param>
+        /// <param name="runningEntity"></param>
+        private static void OcxStaticEvent_PlayTVWallEvent(object sender, TVWallRunningEntity runningEntity)
         {
             // Remove-then-add keeps at most one non-alarm entry per OCX, wall and pane; alarm
             // entries are separate.
-            OcxStaticEvent_StopTVWallEvent(arg1, arg2);
-            TVWallRunningList.Add(arg2);
+            OcxStaticEvent_StopTVWallEvent(sender, runningEntity);
+            TVWallRunningList.Add(runningEntity);
         }
 
         /// <summary>
         /// OCX 上墙清除
         /// </summary>
-        /// <param name="arg1"></param>
-        /// <param name="arg2"></param>
-        private static void OcxStaticEvent_TVWallClearEvent(object arg1, string arg2)
+        /// <param name="sender"></param>
+        /// <param name="ocxId"></param>
+        private static void OcxStaticEvent_TVWallClearEvent(object sender, string ocxId)
         {
             // Clears every entry of the given OCX id on all walls, alarm entries included.
-            TVWallRunningList.RemoveAll(k => k.OcxID == arg2);
+            TVWallRunningList.RemoveAll(k => k.OcxID == ocxId);
         }
 
         #endregion
